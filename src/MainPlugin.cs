@@ -61,8 +61,8 @@ namespace Pyke
         }
 
         /// <summary>
-        /// Scrolls the three water line materials sideways over time. Only num is applied, so all
-        /// three scroll at the same rate; at Time.time = 4 the U offset is 4 * -2.5 = -10.
+        /// Scrolls the three water line materials sideways over time, each at its own rate; at
+        /// Time.time = 4 the U offsets are 4 * -2.5 = -10, 4 * -1.5 = -6 and 4 * -2 = -8.
         /// </summary>
         private void MatOffset()
         {
@@ -73,8 +73,8 @@ namespace Pyke
             float num3 = Time.time * -2f;
 
             Assets.MainAssetBundle.LoadAsset<Material>("matEWaterLine").SetTextureOffset("_MainTex", new Vector2(num, 0f));
-            Assets.MainAssetBundle.LoadAsset<Material>("matEWaterLine2").SetTextureOffset("_MainTex", new Vector2(num, 0f));
-            Assets.MainAssetBundle.LoadAsset<Material>("matEWaterLine3").SetTextureOffset("_MainTex", new Vector2(num, 0f));
+            Assets.MainAssetBundle.LoadAsset<Material>("matEWaterLine2").SetTextureOffset("_MainTex", new Vector2(num2, 0f));
+            Assets.MainAssetBundle.LoadAsset<Material>("matEWaterLine3").SetTextureOffset("_MainTex", new Vector2(num3, 0f));
 
 
         }

@@ -163,11 +163,6 @@ namespace Pyke
                 UnityEngine.Object.Instantiate(Assets.MainAssetBundle.LoadAsset<GameObject>("blademodel"), pykeHookProjectileGhost.transform);
                 pykeHookProjectile = PrefabAPI.InstantiateClone(Addressables.LoadAssetAsync<GameObject>("RoR2/Base/Gravekeeper/GravekeeperHookProjectileSimple.prefab").WaitForCompletion(), "PykeHookProjectile");
                 UnityEngine.Object.Destroy(pykeHookProjectile.GetComponent<AkEvent>());
-                // pykeImpactEffect1 is assigned further down in this method, so at this point the
-                // field still holds whatever it held before this call, which is null on the first
-                // run; the hook's impact effect depends on the order of these blocks.
-                pykeHookProjectile.GetComponent<ProjectileSingleTargetImpact>().impactEffect = pykeImpactEffect1;
-
                 ProjectileController hookController = pykeHookProjectile.GetComponent<ProjectileController>();
                 hookController.ghostPrefab = pykeHookProjectileGhost;
                 ProjectileSimple hookSimple = pykeHookProjectile.GetComponent<ProjectileSimple>();
@@ -232,6 +227,8 @@ namespace Pyke
                 Utils.RecolorEffect(pykeImpactEffect1, colorP);
                 pykeImpactEffect1.GetComponent<EffectComponent>().soundName = "Play_Pyke_BASE_QHIT";
                 ContentAddition.AddEffect(pykeImpactEffect1);
+                // The hook's impact effect is set once the effect exists.
+                pykeHookProjectile.GetComponent<ProjectileSingleTargetImpact>().impactEffect = pykeImpactEffect1;
 
                 pykeImpactEffectUtil = PrefabAPI.InstantiateClone(Addressables.LoadAssetAsync<GameObject>("RoR2/Base/Loader/OmniImpactVFXLoader.prefab").WaitForCompletion(), "PykeDashImpactEffect");
                 pykeImpactEffectUtil.AddComponent<NetworkIdentity>();

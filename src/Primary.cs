@@ -23,8 +23,7 @@ namespace Pyke
         internal static float baseFinisherAttackDuration;
         internal static float baseEarlyExitDuration;
         /// <summary>
-        /// Attack2 reads this value. Attack1 reads GroundLight's combo coefficient instead, so
-        /// changing this one does not change the first hit.
+        /// Attack1 and Attack2 read this value.
         /// </summary>
         internal static float comboDamageCoefficient = 1.7f;
         internal static float finisherDamageCoefficient = 2.5f;
@@ -90,7 +89,7 @@ namespace Pyke
             {
                 case ComboState.Attack1:
                     this.attackDuration = GroundLight.baseComboAttackDuration / this.attackSpeedStat;
-                    this.overlapAttack = base.InitMeleeOverlap(GroundLight.comboDamageCoefficient, this.hitEffectPrefab, base.GetModelTransform(), "Swing");
+                    this.overlapAttack = base.InitMeleeOverlap(comboDamageCoefficient, this.hitEffectPrefab, base.GetModelTransform(), "Swing");
                     // Moving or airborne swings play on the gesture layer so the legs keep their
                     // own animation. Standing swings use the full-body layer.
                     if (b || !b2)

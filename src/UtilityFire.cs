@@ -85,6 +85,27 @@ namespace Pyke
                 }
             }
         }
+        /// <summary>
+        /// Keeps the laser's start on the phantom and its end on the pelvis, the line between
+        /// them, and the reach of the shot fired in OnExit.
+        /// </summary>
+        private void UpdatePointer()
+        {
+            if (!mesh || !startPoint || !endPoint || !laserEndPos)
+            {
+                return;
+            }
+            startPoint.position = mesh.transform.position;
+            endPoint.position = laserEndPos.position;
+            if (laserLineComponent)
+            {
+                laserLineComponent.SetPosition(0, startPoint.position);
+                laserLineComponent.SetPosition(1, endPoint.position);
+            }
+            between = endPoint.position - startPoint.position;
+            distance = between.magnitude;
+        }
+
         public override void FixedUpdate()
         {
             base.FixedUpdate();
