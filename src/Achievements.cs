@@ -311,14 +311,14 @@ namespace Pyke
 
             /// <summary>
             /// orig runs first so the kill completes before the checks. The grant is keyed on a
-            /// body whose name contains "BrotherHurt" and on the exact damageType passed to
-            /// Suicide.
+            /// body whose name contains "BrotherHurt" and on the BypassBlock damage type that
+            /// Death From Below's execute passes to Suicide.
             /// </summary>
             private void HealthComponent_Suicide(On.RoR2.HealthComponent.orig_Suicide orig, HealthComponent self, GameObject killerOverride, GameObject inflictorOverride, DamageType damageType)
             {
                 orig.Invoke(self, killerOverride, inflictorOverride, damageType);
 
-                if (self.body && self.body.name.Contains("BrotherHurt") &&  damageType == DamageType.IgniteOnHit && base.meetsBodyRequirement)
+                if (self.body && self.body.name.Contains("BrotherHurt") &&  damageType == DamageType.BypassBlock && base.meetsBodyRequirement)
                 {
                     Grant();
                 }
