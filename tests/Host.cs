@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using BepInEx.Bootstrap;
 using RoR2;
@@ -52,6 +53,19 @@ namespace Pyke.Tests
         internal static string[] Lines(string text)
         {
             return Log.Where(l => l.Contains(text)).ToArray();
+        }
+
+        /// <summary>
+        /// The amounts of damage the log shows for a victim, in order.
+        /// </summary>
+        internal static float[] Damage(string victim)
+        {
+            return Lines("] damage " + victim + " ").Select(l => float.Parse(l.Split(' ')[3], CultureInfo.InvariantCulture)).ToArray();
+        }
+
+        internal static bool Posted(string soundEvent)
+        {
+            return Lines("sound " + AkSoundEngine.GetIDFromString(soundEvent) + " ").Length > 0;
         }
     }
 }
