@@ -131,7 +131,6 @@ namespace RoR2
         public ModelLocator modelLocator => GetComponent<ModelLocator>();
         public bool isPlayerControlled => master && master.isLocalPlayer;
         public Vector3 corePosition => transform.position;
-        public Vector3 footPosition => transform.position;
         public Vector3 aimOrigin => aimOriginTransform ? aimOriginTransform.position : transform.position;
         public bool hasCloakBuff => HasBuff(RoR2Content.Buffs.Cloak);
 
@@ -288,10 +287,6 @@ namespace RoR2
                 RemoveBuff(timed.buffIndex);
             }
         }
-
-        internal IEnumerable<BuffDef> activeBuffs => Enumerable.Range(0, buffs.Length).Where(i => buffs[i] > 0).Select(i => BuffCatalog.GetBuffDef((BuffIndex)i));
-
-        internal float BuffTime(BuffIndex buffIndex) => timedBuffs.Where(t => t.buffIndex == buffIndex).Select(t => t.timer).DefaultIfEmpty(0f).Max();
     }
 
     public class HealthComponent : MonoBehaviour
@@ -443,6 +438,7 @@ namespace RoR2
         }
     }
 
+    // Turns the model to face the move vector at once.
     public class CharacterDirection : MonoBehaviour
     {
         public Vector3 moveVector;
@@ -470,13 +466,7 @@ namespace RoR2
 
         private void FixedUpdate()
         {
-            Vector3 target = new Vector3(moveVector.x, 0f, moveVector.z);
-            if (target.sqrMagnitude > 1e-6f)
-            {
-                float wanted = Mathf.Atan2(target.x, target.z) * Mathf.Rad2Deg;
-                yaw = Mathf.MoveTowards(yaw, yaw + Mathf.DeltaAngle(yaw, wanted), turnSpeed * Time.fixedDeltaTime);
-            }
-            Apply();
+            forward = moveVector;
         }
 
         private void Apply()
@@ -855,14 +845,10 @@ namespace RoR2
 
         public struct ProjectileGhostReplacement
         {
-            public GameObject projectilePrefab;
-            public GameObject projectileGhostReplacementPrefab;
         }
 
         public struct MinionSkinReplacement
         {
-            public GameObject minionBodyPrefab;
-            public SkinDef minionSkin;
         }
 
         public SkinDef[] baseSkins;

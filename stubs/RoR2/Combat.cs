@@ -98,7 +98,6 @@ namespace RoR2
         public TeamIndex teamIndex;
         public float damage;
         public Vector3 forceVector;
-        public float pushAwayForce;
         public GameObject hitEffectPrefab;
         public bool isCrit;
         public DamageColorIndex damageColorIndex;
@@ -431,7 +430,6 @@ namespace RoR2.Projectile
         public bool useSpeedOverride;
         public float speedOverride;
         public bool useFuseOverride;
-        public float fuseOverride;
         public float damage;
         public float force;
         public bool crit;

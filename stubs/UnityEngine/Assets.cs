@@ -83,18 +83,12 @@ namespace UnityEngine
         public Texture GetTexture(string name) => Get<Texture>(name);
         public void SetTextureOffset(string name, Vector2 value) => properties[name + "_Offset"] = value;
         public Vector2 GetTextureOffset(string name) => Get<Vector2>(name + "_Offset");
-
-        public void EnableKeyword(string keyword)
-        {
-            shaderKeywords = (shaderKeywords ?? new string[0]).Concat(new[] { keyword }).ToArray();
-        }
     }
 
     public class Renderer : Behaviour
     {
         public Material sharedMaterial;
         public Material[] sharedMaterials = new Material[0];
-        public Rendering.ShadowCastingMode shadowCastingMode;
         public float shadowBias;
 
         // Reading material gives this renderer its own copy, as the engine does.
@@ -125,7 +119,6 @@ namespace UnityEngine
 
     public class SkinnedMeshRenderer : Renderer
     {
-        public Mesh sharedMesh;
     }
 
     public class ParticleSystemRenderer : Renderer
@@ -135,7 +128,6 @@ namespace UnityEngine
     public class TrailRenderer : Renderer
     {
         public Color startColor;
-        public Color endColor;
         public float time;
         public float startWidth;
         public float endWidth;
@@ -145,14 +137,7 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        private Vector3[] positions = new Vector3[2];
-        public bool useWorldSpace = true;
-
-        public int positionCount
-        {
-            get { return positions.Length; }
-            set { Array.Resize(ref positions, value); }
-        }
+        private readonly Vector3[] positions = new Vector3[2];
 
         public void SetPosition(int index, Vector3 position)
         {
@@ -180,8 +165,6 @@ namespace UnityEngine
         public float GetFloat(string name) => parameters.TryGetValue(name, out object v) ? (float)v : 0f;
         public void SetBool(string name, bool value) => parameters[name] = value;
         public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && (bool)v;
-        public void SetInteger(string name, int value) => parameters[name] = value;
-        public int GetInteger(string name) => parameters.TryGetValue(name, out object v) ? (int)v : 0;
 
         public void Play(string stateName, int layer)
         {
@@ -189,38 +172,11 @@ namespace UnityEngine
         }
     }
 
-    public struct Keyframe
-    {
-        public float time;
-        public float value;
-
-        public Keyframe(float time, float value)
-        {
-            this.time = time;
-            this.value = value;
-        }
-    }
-
     public class AnimationCurve
     {
-        public Keyframe[] keys;
-
-        public AnimationCurve(params Keyframe[] keys)
-        {
-            this.keys = keys;
-        }
-
         public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
-            return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-        }
-
-        public float Evaluate(float time)
-        {
-            Keyframe a = keys[0];
-            Keyframe b = keys[keys.Length - 1];
-            float t = Mathf.Clamp01(Mathf.InverseLerp(a.time, b.time, time));
-            return Mathf.Lerp(a.value, b.value, t * t * (3f - 2f * t));
+            return new AnimationCurve();
         }
     }
 
@@ -268,13 +224,6 @@ namespace UnityEngine
 
     public class CapsuleCollider : Collider
     {
-        public float radius = 0.5f;
-        public float height = 2f;
-    }
-
-    public class BoxCollider : Collider
-    {
-        public Vector3 size = Vector3.one;
     }
 
     public struct LayerMask
@@ -488,7 +437,6 @@ namespace UnityEngine.Networking
     public class NetworkIdentity : Component
     {
         public bool localPlayerAuthority;
-        public bool serverOnly;
     }
 
     public class NetworkWriter

@@ -211,11 +211,6 @@ namespace UnityEngine
             invocations.Add(new Invocation { target = target, method = method, time = Time.time + delay, rate = rate });
         }
 
-        internal static void CancelInvokes(MonoBehaviour target)
-        {
-            invocations.RemoveAll(i => i.target == target);
-        }
-
         internal static void QueueDestroy(Object obj, float delay)
         {
             if (obj)
@@ -312,16 +307,11 @@ namespace UnityEngine
         public static float time;
         public static float fixedDeltaTime = Engine.FixedStep;
         public static float deltaTime = Engine.FixedStep;
-        public static float fixedTime => time;
     }
 
     public enum LogType
     {
-        Error,
-        Assert,
-        Warning,
-        Log,
-        Exception
+        Log
     }
 
     public static class Application
@@ -341,16 +331,6 @@ namespace UnityEngine
         public static void Log(object message)
         {
             Application.Log(message, LogType.Log);
-        }
-
-        public static void LogWarning(object message)
-        {
-            Application.Log(message, LogType.Warning);
-        }
-
-        public static void LogError(object message)
-        {
-            Application.Log(message, LogType.Error);
         }
     }
 }
