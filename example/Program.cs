@@ -35,7 +35,7 @@ namespace Pyke.Example
                 {
                     Execute(run, words);
                 }
-                catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException)
+                catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException || e is OverflowException)
                 {
                     Console.WriteLine("error: " + e.Message);
                 }

@@ -32,10 +32,7 @@ namespace Pyke.Tests
             run.SpawnMonster("Target", new Vector3(0f, 20f, 3f), 1000f);
 
             run.SetButton(Host.Primary, true);
-            while (Host.Damage("Target").Length == 0)
-            {
-                Engine.Step();
-            }
+            Host.StepUntil(() => Host.Damage("Target").Length > 0);
 
             Assert.Equal(5f, pyke.characterMotor.velocity.y, 3);
         }
@@ -59,19 +56,20 @@ namespace Pyke.Tests
             Assert.NotNull(pyke.modelLocator.modelTransform.GetComponent<ChildLocator>().FindChild("HandR").Find("PykeShortHookEffect(Clone)"));
         }
 
+        private static CharacterBody Hooked(Run run, float mass)
+        {
+            Host.Pyke(run);
+            CharacterBody target = run.SpawnMonster("Target", new Vector3(0f, 0f, 15f), 200f, mass: mass);
+            run.Aim(new Vector3(0f, 1f, 15f));
+            Host.Hold(run, Host.Secondary, 1f);
+            Host.StepUntil(() => Host.Damage("Target").Length > 0);
+            return target;
+        }
+
         [Fact]
         public void AHeldSkewerThrowsTheHookThatPullsALightTarget()
         {
-            Run run = Host.NewRun();
-            Host.Pyke(run);
-            CharacterBody target = run.SpawnMonster("Target", new Vector3(0f, 0f, 15f), 200f, mass: 100f);
-            run.Aim(new Vector3(0f, 1f, 15f));
-
-            Host.Hold(run, Host.Secondary, 1f);
-            while (Host.Damage("Target").Length == 0)
-            {
-                Engine.Step();
-            }
+            CharacterBody target = Hooked(Host.NewRun(), 100f);
 
             Assert.True(Host.Posted("Play_Pyke_BASE_QTHROW"));
             Assert.Single(Host.Lines("projectile PykeHookProjectile by PykeBody speed 64 "));
@@ -84,16 +82,7 @@ namespace Pyke.Tests
         [Fact]
         public void TheHookPullsATargetOf300MassOrMoreInFull()
         {
-            Run run = Host.NewRun();
-            Host.Pyke(run);
-            CharacterBody target = run.SpawnMonster("Heavy", new Vector3(0f, 0f, 15f), 200f, mass: 400f);
-            run.Aim(new Vector3(0f, 1f, 15f));
-
-            Host.Hold(run, Host.Secondary, 1f);
-            while (Host.Damage("Heavy").Length == 0)
-            {
-                Engine.Step();
-            }
+            CharacterBody target = Hooked(Host.NewRun(), 400f);
 
             Assert.Equal(-8000f / 400f, target.characterMotor.velocity.z, 0);
         }

@@ -50,6 +50,17 @@ namespace Pyke.Tests
             run.SetButton(skill, false);
         }
 
+        /// <summary>
+        /// Runs frames until the condition holds, for at most ten seconds.
+        /// </summary>
+        internal static void StepUntil(System.Func<bool> condition)
+        {
+            for (int frame = 0; frame < 500 && !condition(); frame++)
+            {
+                Engine.Step();
+            }
+        }
+
         internal static string[] Lines(string text)
         {
             return Log.Where(l => l.Contains(text)).ToArray();

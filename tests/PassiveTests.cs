@@ -51,10 +51,7 @@ namespace Pyke.Tests
             Host.Pyke(run);
             CharacterBody target = run.SpawnMonster("Target", new Vector3(0f, 0f, 3f), 1000f);
             run.SetButton(Host.Primary, true);
-            while (Host.Lines("dot Bleed").Length == 0)
-            {
-                Engine.Step();
-            }
+            Host.StepUntil(() => Host.Lines("dot Bleed").Length > 0);
             run.SetButton(Host.Primary, false);
 
             target.healthComponent.health = 3f;

@@ -129,23 +129,13 @@ namespace EntityStates
             return inputBank ? inputBank.GetAimRay() : new Ray(transform.position, transform.forward);
         }
 
+        // No animation is played in this stand-in.
         protected void PlayAnimation(string layerName, string animationStateName)
         {
-            Animator animator = GetModelAnimator();
-            if (animator)
-            {
-                animator.Play(animationStateName, 0);
-            }
         }
 
         protected void PlayAnimation(string layerName, string animationStateName, string playbackRateParam, float duration)
         {
-            Animator animator = GetModelAnimator();
-            if (animator)
-            {
-                animator.SetFloat(playbackRateParam, 1f);
-                animator.Play(animationStateName, 0);
-            }
         }
 
         // The body turns to the aim for a while.

@@ -58,12 +58,6 @@ namespace UnityEngine
             set { SetTexture("_MainTex", value); }
         }
 
-        public Color color
-        {
-            get { return GetColor("_Color"); }
-            set { SetColor("_Color", value); }
-        }
-
         public Vector2 mainTextureOffset
         {
             get { return GetTextureOffset("_MainTex"); }
@@ -76,9 +70,7 @@ namespace UnityEngine
         }
 
         public void SetColor(string name, Color value) => properties[name] = value;
-        public Color GetColor(string name) => Get<Color>(name);
         public void SetFloat(string name, float value) => properties[name] = value;
-        public float GetFloat(string name) => Get<float>(name);
         public void SetTexture(string name, Texture value) => properties[name] = value;
         public Texture GetTexture(string name) => Get<Texture>(name);
         public void SetTextureOffset(string name, Vector2 value) => properties[name + "_Offset"] = value;
@@ -111,10 +103,6 @@ namespace UnityEngine
         }
 
         private bool ownsMaterial;
-    }
-
-    public class MeshRenderer : Renderer
-    {
     }
 
     public class SkinnedMeshRenderer : Renderer
@@ -158,18 +146,11 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-        private readonly Dictionary<int, string> states = new Dictionary<int, string>();
-        public float speed = 1f;
 
         public void SetFloat(string name, float value) => parameters[name] = value;
         public float GetFloat(string name) => parameters.TryGetValue(name, out object v) ? (float)v : 0f;
         public void SetBool(string name, bool value) => parameters[name] = value;
         public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && (bool)v;
-
-        public void Play(string stateName, int layer)
-        {
-            states[layer] = stateName;
-        }
     }
 
     public class AnimationCurve
@@ -209,7 +190,6 @@ namespace UnityEngine
         public RigidbodyInterpolation interpolation;
         public CollisionDetectionMode collisionDetectionMode;
         public RigidbodyConstraints constraints;
-        public Vector3 velocity;
     }
 
     public class PhysicMaterial : Object

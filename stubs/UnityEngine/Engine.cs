@@ -13,7 +13,7 @@ namespace UnityEngine
 
         internal static readonly List<GameObject> roots = new List<GameObject>();
         private static readonly List<Invocation> invocations = new List<Invocation>();
-        private static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
+        private static readonly List<Object> destroyQueue = new List<Object>();
         private static readonly Dictionary<string, MethodInfo> messages = new Dictionary<string, MethodInfo>();
         private static long frame;
 
@@ -28,7 +28,7 @@ namespace UnityEngine
             public float rate;
         }
 
-        // One fixed frame: Start, FixedUpdate, Update, invokes, then the frame's destroys.
+        // One fixed frame: Start, FixedUpdate, Update, repeating invokes, then the frame's destroys.
         public static void Step()
         {
             frame++;
@@ -57,25 +57,15 @@ namespace UnityEngine
                     Send(b, "Update");
                 }
             }
+            invocations.RemoveAll(i => !i.target);
             foreach (Invocation invocation in invocations.ToList())
             {
-                if (invocation.time <= Time.time + 1e-4f && invocations.Contains(invocation))
+                // A rate shorter than a frame calls once a frame.
+                if (invocation.time <= Time.time + 1e-4f)
                 {
-                    if (!invocation.target)
+                    while (invocation.time <= Time.time + 1e-4f)
                     {
-                        invocations.Remove(invocation);
-                        continue;
-                    }
-                    if (invocation.rate < 0f)
-                    {
-                        invocations.Remove(invocation);
-                    }
-                    else
-                    {
-                        while (invocation.time <= Time.time + 1e-4f)
-                        {
-                            invocation.time += invocation.rate;
-                        }
+                        invocation.time += invocation.rate;
                     }
                     Send(invocation.target, invocation.method);
                 }
@@ -193,42 +183,27 @@ namespace UnityEngine
             }
         }
 
-        internal static void SetEnabled(Behaviour b, bool value)
-        {
-            if (value)
-            {
-                Wake(b);
-            }
-            else if (b.onEnableCalled)
-            {
-                b.onEnableCalled = false;
-                Send(b, "OnDisable");
-            }
-        }
-
         internal static void AddInvoke(MonoBehaviour target, string method, float delay, float rate)
         {
             invocations.Add(new Invocation { target = target, method = method, time = Time.time + delay, rate = rate });
         }
 
-        internal static void QueueDestroy(Object obj, float delay)
+        internal static void QueueDestroy(Object obj)
         {
             if (obj)
             {
-                destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
+                destroyQueue.Add(obj);
             }
         }
 
         // The end of a frame: what Destroy was given is gone now.
         public static void EndFrame()
         {
-            foreach (KeyValuePair<Object, float> entry in destroyQueue.ToList())
+            List<Object> queued = destroyQueue.ToList();
+            destroyQueue.Clear();
+            foreach (Object obj in queued)
             {
-                if (entry.Value <= Time.time + 1e-4f)
-                {
-                    destroyQueue.Remove(entry);
-                    DestroyNow(entry.Key);
-                }
+                DestroyNow(obj);
             }
         }
 

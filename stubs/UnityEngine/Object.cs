@@ -71,11 +71,6 @@ namespace UnityEngine
             return Instantiate(original, null, true, position, rotation);
         }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return Instantiate(original, parent, true, position, rotation);
-        }
-
         private static T Instantiate<T>(T original, Transform parent, bool placed, Vector3 position, Quaternion rotation) where T : Object
         {
             if (!original)
@@ -115,12 +110,7 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
-            Engine.QueueDestroy(obj, 0f);
-        }
-
-        public static void Destroy(Object obj, float t)
-        {
-            Engine.QueueDestroy(obj, t);
+            Engine.QueueDestroy(obj);
         }
 
         public static void DestroyImmediate(Object obj)
@@ -151,10 +141,6 @@ namespace UnityEngine
         internal bool isAsset;
         internal bool keepOnLoad;
         public int layer;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name) : this(name, false)
         {
@@ -251,11 +237,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponent(Type type)
-        {
-            return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.isDestroyed);
-        }
-
         public T[] GetComponents<T>()
         {
             return components.Where(c => !c.isDestroyed).OfType<T>().ToArray();
@@ -266,21 +247,11 @@ namespace UnityEngine
             return GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         }
 
-        public T GetComponentInChildren<T>()
-        {
-            return GetComponentInChildren<T>(false);
-        }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var found = new List<T>();
             Collect(this, includeInactive, found);
             return found.ToArray();
-        }
-
-        public T[] GetComponentsInChildren<T>()
-        {
-            return GetComponentsInChildren<T>(false);
         }
 
         private static void Collect<T>(GameObject go, bool includeInactive, List<T> found)
@@ -419,11 +390,6 @@ namespace UnityEngine
             return go.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return go.GetComponent(type);
-        }
-
         public T[] GetComponents<T>()
         {
             return go.GetComponents<T>();
@@ -434,12 +400,7 @@ namespace UnityEngine
             return go.GetComponentInChildren<T>();
         }
 
-        public T[] GetComponentsInChildren<T>()
-        {
-            return go.GetComponentsInChildren<T>();
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             return go.GetComponentsInChildren<T>(includeInactive);
         }
@@ -452,36 +413,14 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        private bool isEnabled = true;
+        public bool enabled = true;
         internal bool awoken;
         internal bool started;
         internal bool onEnableCalled;
-
-        public bool enabled
-        {
-            get { return isEnabled; }
-            set
-            {
-                if (isEnabled == value)
-                {
-                    return;
-                }
-                isEnabled = value;
-                if (go != null && go.isLive && go.activeInHierarchy)
-                {
-                    Engine.SetEnabled(this, value);
-                }
-            }
-        }
     }
 
     public class MonoBehaviour : Behaviour
     {
-        public void Invoke(string methodName, float time)
-        {
-            Engine.AddInvoke(this, methodName, time, -1f);
-        }
-
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
             Engine.AddInvoke(this, methodName, time, repeatRate);
