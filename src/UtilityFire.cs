@@ -85,6 +85,7 @@ namespace Pyke
                 }
             }
         }
+
         /// <summary>
         /// Keeps the laser's start on the phantom and its end on the pelvis, the line between
         /// them, and the reach of the shot fired in OnExit.
