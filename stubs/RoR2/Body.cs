@@ -334,7 +334,6 @@ namespace RoR2
             health -= amount;
             GameLog.Write("damage " + GameLog.Name(gameObject) + " " + GameLog.Num(amount) + (damageInfo.crit ? " crit" : "") + " " + damageInfo.damageType + " by " + GameLog.Name(damageInfo.attacker) + ", health " + GameLog.Num(health) + "/" + GameLog.Num(fullHealth));
             TakeDamageForce(damageInfo.force, false, false);
-            CharacterBody attackerBody = damageInfo.attacker ? damageInfo.attacker.GetComponent<CharacterBody>() : null;
             if ((damageInfo.damageType & DamageType.BleedOnHit) != 0)
             {
                 DotController.InflictDot(gameObject, damageInfo.attacker, DotController.DotIndex.Bleed, 3f * damageInfo.procCoefficient, 1f);

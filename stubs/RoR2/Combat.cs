@@ -361,7 +361,7 @@ namespace RoR2
             {
                 return;
             }
-            GameObject effect = UnityEngine.Object.Instantiate(effectPrefab, position, rotation);
+            UnityEngine.Object.Instantiate(effectPrefab, position, rotation);
             GameLog.Write("effect " + effectPrefab.name + where + " " + position);
         }
     }
@@ -379,7 +379,6 @@ namespace RoR2
 
         public Vector3 searchOrigin;
         public Vector3 searchDirection;
-        public float minDistanceFilter;
         public float maxDistanceFilter = float.PositiveInfinity;
         public TeamMask teamMaskFilter;
         public SortMode sortMode;
@@ -389,7 +388,7 @@ namespace RoR2
         {
             candidates = HurtBox.live.ToList()
                 .Where(h => h && h.isBullseye && h.healthComponent && h.healthComponent.alive && teamMaskFilter.HasTeam(h.teamIndex))
-                .Where(h => Vector3.Distance(h.transform.position, searchOrigin) <= maxDistanceFilter && Vector3.Distance(h.transform.position, searchOrigin) >= minDistanceFilter)
+                .Where(h => Vector3.Distance(h.transform.position, searchOrigin) <= maxDistanceFilter)
                 .ToList();
             if (sortMode != SortMode.None)
             {
