@@ -142,7 +142,7 @@ namespace Pyke
                     if (tonicbuff)
                     {
                         args.healthMultAdd -= 0.5f;
-                        args.damageMultAdd += 0.5f * bandageBonus;
+                        args.damageMultAdd += 0.5f * tonicBonus;
                     }
                 }
             }

@@ -487,15 +487,15 @@ namespace Pyke
 			Material mat5 = Utils.InstantiateMaterial(Color.white, Assets.MainAssetBundle.LoadAsset<Material>("skin05").GetTexture("_MainTex"), Color.black, 0, null, 1, null);
 			Material mat6 = Utils.InstantiateMaterial(Color.white, Assets.MainAssetBundle.LoadAsset<Material>("skin06").GetTexture("_MainTex"), Color.black, 0, null, 1, null);
 
-			// Entries 0 through 6 receive mat to mat6 in this order. Entries 7 to 13 keep the
-			// materials from baseRendererInfos.
+			// Each skin's body entry (0, 2, ... 12) receives its own material, mat to mat6. The
+			// blade entries keep the materials from baseRendererInfos.
 			array4[0].defaultMaterial = mat;
-			array4[1].defaultMaterial = mat1;
-			array4[2].defaultMaterial = mat2;
-			array4[3].defaultMaterial = mat3;
-			array4[4].defaultMaterial = mat4;
-			array4[5].defaultMaterial = mat5;
-			array4[6].defaultMaterial = mat6;
+			array4[2].defaultMaterial = mat1;
+			array4[4].defaultMaterial = mat2;
+			array4[6].defaultMaterial = mat3;
+			array4[8].defaultMaterial = mat4;
+			array4[10].defaultMaterial = mat5;
+			array4[12].defaultMaterial = mat6;
 
 			// Only the default skin gets the replaced materials. Skins 01 to 06 keep the shared
 			// baseRendererInfos array.

@@ -183,9 +183,9 @@ namespace Pyke
 
                 //pyke eye trail
                 GameObject baseTrail = Addressables.LoadAssetAsync<GameObject>("RoR2/DLC1/Railgunner/RailgunnerPistolProjectileGhost.prefab").WaitForCompletion().transform.Find("Trail").gameObject;
-                Material baseMat = Addressables.LoadAssetAsync<Material>("RoR2/Base/Brother/matBrotherEyeTrail.mat").WaitForCompletion();
-                // This material is loaded directly from the base game and recoloured in place, not
-                // copied first, so any other user of this material gets the same green tint.
+                // A copy of the base game's material is recoloured, so its other users keep their
+                // colour.
+                Material baseMat = UnityEngine.Object.Instantiate(Addressables.LoadAssetAsync<Material>("RoR2/Base/Brother/matBrotherEyeTrail.mat").WaitForCompletion());
                 baseMat.SetColor("_TintColor", new Color(0f, 0.3867925f, 0.2250429f));
                 pykeEyeTrail = PrefabAPI.InstantiateClone(baseTrail, "PykeEyeTrail");
                 pykeEyeTrail.AddComponent<NetworkIdentity>();
@@ -223,7 +223,7 @@ namespace Pyke
                 // Transform.Find returns null when no child has that exact name, so the hitspark
                 // lookup only finds something if the base prefab has a direct child named exactly
                 // this.
-                UnityEngine.Object.Destroy(pykeImpactEffect1.transform.Find("Scaled Hitspark 2 (Random Color)"));
+                UnityEngine.Object.Destroy(pykeImpactEffect1.transform.Find("Scaled Hitspark 2 (Random Color)")?.gameObject);
                 Utils.RecolorEffect(pykeImpactEffect1, colorP);
                 pykeImpactEffect1.GetComponent<EffectComponent>().soundName = "Play_Pyke_BASE_QHIT";
                 ContentAddition.AddEffect(pykeImpactEffect1);

@@ -101,9 +101,8 @@ namespace Pyke
                         overlapAttack.inflictor = base.gameObject;
                         overlapAttack.teamIndex = base.characterBody.teamComponent.teamIndex;
                         overlapAttack.damage = this.damageStat * damageCoefficient;
-                        // This is a world-space backward force, not relative to the facing
-                        // direction.
-                        overlapAttack.forceVector = Vector3.back * 120;
+                        // A backward force relative to the aim the character faces.
+                        overlapAttack.forceVector = -this.aimRay.direction * 120;
                         overlapAttack.hitEffectPrefab = Addressables.LoadAssetAsync<GameObject>("RoR2/Base/ExecuteLowHealthElite/OmniImpactExecute.prefab").WaitForCompletion();
                         overlapAttack.isCrit = this.RollCrit();
                         overlapAttack.damageColorIndex = DamageColorIndex.Default;
@@ -170,7 +169,8 @@ namespace Pyke
                     projectilePrefab = Prefabs.pykeHookProjectile,
                     rotation = Util.QuaternionSafeLookRotation(base.GetAimRay().direction),
                     useFuseOverride = false,
-                    useSpeedOverride = false,
+                    useSpeedOverride = true,
+                    speedOverride = 32 * (1 + distance),
                     target = null
                 };
                 ProjectileManager.instance.FireProjectile(fireProjectileInfo);
@@ -180,6 +180,7 @@ namespace Pyke
         public override void OnExit()
         {
             base.OnExit();
+            AkSoundEngine.StopPlayingID(ID);
         }
         public override InterruptPriority GetMinimumInterruptPriority()
         {

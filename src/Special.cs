@@ -20,13 +20,12 @@ namespace Pyke
         public static float impactRadius = 5f;
 
         public float duration = 1.5f;
-        public static AimRequest request;
+        public AimRequest request;
         private float stopwatch;
         /// <summary>
-        /// Static so that SpecialAim can pick up and destroy the same indicator after this state
-        /// ends.
+        /// Handed on to SpecialAim, which destroys it after this state ends.
         /// </summary>
-        internal static GameObject areaIndicatorInstance;
+        internal GameObject areaIndicatorInstance;
         private Ray aimRay;
 
         public override void OnEnter()
@@ -34,8 +33,7 @@ namespace Pyke
             base.OnEnter();
             if (base.cameraTargetParams)
             {
-                // The request is static and gets disposed on exit. A new cast replaces the
-                // reference.
+                // The request gets disposed on exit.
                 request = base.cameraTargetParams.RequestAimType(AimType.Aura);
             }
             this.aimRay = base.GetAimRay();
@@ -50,7 +48,7 @@ namespace Pyke
                 // rather than from the camera.
                 float maxDistance = 120f;
                 float num;
-                Ray aimRay = CameraRigController.ModifyAimRayIfApplicable(this.aimRay, base.gameObject, out num);
+                Ray aimRay = CameraRigController.ModifyAimRayIfApplicable(base.GetAimRay(), base.gameObject, out num);
                 if (Physics.Raycast(aimRay, out RaycastHit raycastHit, maxDistance + num, LayerIndex.CommonMasks.bullet))
                 {
                     areaIndicatorInstance.transform.position = raycastHit.point;
@@ -90,7 +88,8 @@ namespace Pyke
                         }
                     }
 
-                    SpecialAim nextState = new SpecialAim();
+                    SpecialAim nextState = new SpecialAim { areaIndicatorInstance = areaIndicatorInstance };
+                    areaIndicatorInstance = null;
                     outer.SetNextState(nextState);
                     return;
                 }
@@ -102,6 +101,8 @@ namespace Pyke
         {
             base.OnExit();
             request.Dispose();
+            // An indicator not handed on to SpecialAim goes with this state.
+            if (areaIndicatorInstance) Destroy(areaIndicatorInstance);
         }
         public override EntityStates.InterruptPriority GetMinimumInterruptPriority()
         {

@@ -22,10 +22,9 @@ namespace Pyke
         [SerializeField]
         public Vector3 jumpVector;
         /// <summary>
-        /// This is read when the object is constructed, which happens in Special while the
-        /// indicator still exists.
+        /// Special hands this on when it constructs the state, while the indicator still exists.
         /// </summary>
-        private GameObject areaIndicatorInstance = Special.areaIndicatorInstance;
+        internal GameObject areaIndicatorInstance;
         private float prepDuration;
         private bool beginJump;
         private CharacterModel characterModel;
@@ -93,7 +92,7 @@ namespace Pyke
         public override void OnExit()
         {
             // The indicator is destroyed here, so SpecialExecute only keeps the copied position.
-            Destroy(this.areaIndicatorInstance.gameObject);
+            if (this.areaIndicatorInstance) Destroy(this.areaIndicatorInstance.gameObject);
             base.OnExit();
         }
 

@@ -21,7 +21,7 @@ namespace Pyke
         private Vector3 blinkVector = Vector3.zero;
         private CharacterModel characterModel;
         private HurtBoxGroup hurtboxGroup;
-        internal static GameObject mesh;
+        internal GameObject mesh;
         uint cast;
         private Ray aimRay;
 
@@ -29,8 +29,7 @@ namespace Pyke
         {
             base.OnEnter();
             this.aimRay = base.GetAimRay();
-            // Static reference. The dash only hands off to UtilityFire while this spawned object
-            // still exists.
+            // The dash only hands off to UtilityFire while this spawned object still exists.
             mesh = GameObject.Instantiate(Prefabs.dashMesh, base.transform.position, Quaternion.identity);
             base.PlayAnimation("FullBody, Override", "Spell3", "Spell3", duration);
             this.direction = base.GetAimRay().direction;
@@ -84,7 +83,8 @@ namespace Pyke
 
             if (this.stopwatch >= this.duration && base.isAuthority && mesh)
             {
-                UtilityFire nextState = new UtilityFire();
+                UtilityFire nextState = new UtilityFire { mesh = mesh };
+                mesh = null;
                 this.outer.SetNextState(nextState);
                 return;
             }
@@ -92,6 +92,8 @@ namespace Pyke
         public override void OnExit()
         {
             base.OnExit();
+            // A mesh not handed on to UtilityFire goes with this state.
+            if (mesh) Destroy(mesh);
         }
         public override EntityStates.InterruptPriority GetMinimumInterruptPriority()
         {

@@ -26,7 +26,7 @@ namespace Pyke
         Transform startPoint;
         Transform endPoint;
         Vector3 midPoint;
-        GameObject mesh = Utility.mesh;
+        internal GameObject mesh;
         Ray aimRay;
         int hitCount;
 
@@ -189,8 +189,8 @@ namespace Pyke
             }
 
 
-            Destroy(mesh.gameObject);
-            Destroy(laserEffect.gameObject);
+            if (mesh) Destroy(mesh.gameObject);
+            if (laserEffect) Destroy(laserEffect.gameObject);
         }
     }
 }

@@ -61,6 +61,11 @@ namespace Pyke.Tests
             }
         }
 
+        internal static Transform[] Named(string name)
+        {
+            return Object.FindObjectsOfType<Transform>().Where(t => t.name == name).ToArray();
+        }
+
         internal static string[] Lines(string text)
         {
             return Log.Where(l => l.Contains(text)).ToArray();

@@ -23,7 +23,7 @@ namespace Pyke.Tests
             pyke.inventory.AddInfusionBonus(100);
             Assert.Equal(104f, pyke.damage, 3);
             pyke.AddTimedBuff(RoR2Content.Buffs.TonicBuff, 10f);
-            Assert.Equal(112f, pyke.damage, 3);
+            Assert.Equal(124f, pyke.damage, 3);
             Assert.Equal(130f, pyke.maxHealth, 3);
 
             pyke.level = 3;

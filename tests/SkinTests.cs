@@ -16,6 +16,11 @@ namespace Pyke.Tests
 
             Transform model = pyke.modelLocator.modelTransform;
             Assert.Equal(new[] { "Skin03", "Skin03Blade" }, objects.Where(o => model.Find(o).gameObject.activeSelf));
+
+            CharacterModel.RendererInfo[] baseInfos = model.GetComponent<CharacterModel>().baseRendererInfos;
+            CharacterModel.RendererInfo[] defaultInfos = model.GetComponent<ModelSkinController>().skins[0].rendererInfos;
+            Assert.NotSame(baseInfos[0].defaultMaterial, defaultInfos[0].defaultMaterial);
+            Assert.Same(baseInfos[1].defaultMaterial, defaultInfos[1].defaultMaterial);
         }
 
         [Theory]

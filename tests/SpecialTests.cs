@@ -23,15 +23,18 @@ namespace Pyke.Tests
             CharacterBody low = run.SpawnMonster("Low", new Vector3(1f, 0f, 20f), 1000f, 150f);
             CharacterBody high = run.SpawnMonster("High", new Vector3(-1f, 0f, 21f), 1000f, 200f);
             CharacterBody pyke = Host.Pyke(run);
-            run.Aim(new Vector3(0f, 0f, 20f));
+            run.Aim(new Vector3(0f, 0f, 5f));
 
             run.SetButton(Host.Special, true);
-            Engine.Run(0.5f);
-            Assert.Equal(new Vector3(0f, 0f, 20f), Special.areaIndicatorInstance.transform.position);
+            Engine.Run(0.3f);
+            run.Aim(new Vector3(0f, 0f, 20f));
+            Engine.Run(0.2f);
+            Assert.Equal(new Vector3(0f, 0f, 20f), Assert.Single(Host.Named("PykeSpecialIndicator(Clone)")).position);
             run.SetButton(Host.Special, false);
             Engine.Run(1f);
 
             Assert.Equal(new Vector3(0f, 0f, 20f), pyke.transform.position);
+            Assert.Empty(Host.Named("PykeSpecialIndicator(Clone)"));
             Assert.Equal(new[] { 48f }, Host.Damage("Low"));
             Assert.False(low.healthComponent.alive);
             Assert.Equal(152f, high.healthComponent.health, 3);
@@ -68,6 +71,32 @@ namespace Pyke.Tests
             Assert.False(pyke.skillLocator.special.IsReady());
             Engine.Run(0.4f);
             Assert.True(pyke.skillLocator.special.IsReady());
+
+            run.Aim(new Vector3(0f, 0f, 10f));
+            run.SetButton(Host.Special, true);
+            Engine.Run(0.1f);
+            Assert.Single(Host.Named("PykeSpecialIndicator(Clone)"));
+            EntityStateMachine.FindByCustomName(pyke.gameObject, "Execute").SetInterruptState(new EntityStates.Idle(), EntityStates.InterruptPriority.Stun);
+            Engine.Step();
+            Assert.Empty(Host.Named("PykeSpecialIndicator(Clone)"));
+        }
+
+        [Fact]
+        public void TwoPykesLeapingAtOnceEachLandWhereTheyAim()
+        {
+            Run run = Host.NewRun();
+            CharacterBody pyke = Host.Pyke(run);
+            CharacterBody other = run.SpawnMonster("PykeMaster", new Vector3(20f, 0f, 0f));
+            run.Aim(new Vector3(0f, 0f, 20f));
+            other.inputBank.aimDirection = (new Vector3(20f, 0f, 30f) - other.inputBank.aimOrigin).normalized;
+
+            other.inputBank.skill4.PushState(true);
+            Host.Hold(run, Host.Special, 0.5f);
+            other.inputBank.skill4.PushState(false);
+            Engine.Run(1f);
+
+            Assert.Equal(new Vector3(0f, 0f, 20f), pyke.transform.position);
+            Assert.Equal(new Vector3(20f, 0f, 30f), other.transform.position);
         }
 
         [Fact]
