@@ -48,7 +48,7 @@ namespace Pyke
                 // rather than from the camera.
                 float maxDistance = 120f;
                 float num;
-                Ray aimRay = CameraRigController.ModifyAimRayIfApplicable(base.GetAimRay(), base.gameObject, out num);
+                Ray aimRay = CameraRigController.ModifyAimRayIfApplicable(this.aimRay, base.gameObject, out num);
                 if (Physics.Raycast(aimRay, out RaycastHit raycastHit, maxDistance + num, LayerIndex.CommonMasks.bullet))
                 {
                     areaIndicatorInstance.transform.position = raycastHit.point;
@@ -64,6 +64,7 @@ namespace Pyke
         public override void Update()
         {
             base.Update();
+            this.aimRay = base.GetAimRay();
             this.UpdateAreaIndicator();
         }
         public override void FixedUpdate()
