@@ -19,9 +19,9 @@ namespace Pyke
     {
         private float baseDuration = 0.35f;
         private float duration;
-        private float distance;
+        private float holdTime;
         private float damageCoefficient = 2f;
-        private float hookdmg = 1f;
+        private float hookDamageCoefficient = 1f;
         private Animator animator;
         private Ray aimRay;
         private HitBoxGroup hitBoxGroup;
@@ -80,12 +80,11 @@ namespace Pyke
             }
             if (base.inputBank.skill2.down)
             {
-                // Despite its name, "distance" accumulates seconds of hold time.
-                this.distance += Time.fixedDeltaTime;
+                this.holdTime += Time.fixedDeltaTime;
             }
             else
             {
-                if (distance <= 0.3f)
+                if (holdTime <= 0.3f)
                 {
                     if (base.isAuthority)
                     {
@@ -110,7 +109,7 @@ namespace Pyke
                         // In effect no cap, so every target inside the hitbox group is struck.
                         overlapAttack.maximumOverlapTargets = 9999999;
                         overlapAttack.hitBoxGroup = this.hitBoxGroup;
-                        bool hitStop = overlapAttack.Fire();
+                        overlapAttack.Fire();
 
                         outer.SetNextStateToMain();
                         return;
@@ -133,7 +132,7 @@ namespace Pyke
             }
             // This branch has no authority check. Every copy of the state runs it, but FireHook
             // itself fires only on the authority.
-            if (distance >= 2)
+            if (holdTime >= 2)
             {
                 AkSoundEngine.StopPlayingID(ID);
                 AkSoundEngine.PostEvent(throwCast, base.gameObject);
@@ -148,21 +147,21 @@ namespace Pyke
         {
             if (base.isAuthority)
             {
-                ProjectileSimple projecilePrefab = Prefabs.pykeHookProjectile.GetComponent<ProjectileSimple>();
-                if ((bool)projecilePrefab)
+                ProjectileSimple projectilePrefab = Prefabs.pykeHookProjectile.GetComponent<ProjectileSimple>();
+                if (projectilePrefab)
                 {
                     // This writes to the shared prefab, so the value carries over to later throws.
                     // Example: a 1 second hold gives 32 × 2 = 64.
-                    projecilePrefab.desiredForwardSpeed = 32 * (1 + distance);
+                    projectilePrefab.desiredForwardSpeed = 32 * (1 + holdTime);
                 }
 
                 FireProjectileInfo fireProjectileInfo = new FireProjectileInfo
                 {
                     crit = base.RollCrit(),
-                    damage = base.characterBody.damage * hookdmg * (2 + distance),
+                    damage = base.characterBody.damage * hookDamageCoefficient * (2 + holdTime),
                     damageColorIndex = DamageColorIndex.Default,
                     damageTypeOverride = DamageType.NonLethal,
-                    force = -4000 * (1 + distance),
+                    force = -4000 * (1 + holdTime),
                     owner = base.gameObject,
                     position = base.GetAimRay().origin,
                     procChainMask = default(ProcChainMask),
@@ -170,7 +169,7 @@ namespace Pyke
                     rotation = Util.QuaternionSafeLookRotation(base.GetAimRay().direction),
                     useFuseOverride = false,
                     useSpeedOverride = true,
-                    speedOverride = 32 * (1 + distance),
+                    speedOverride = 32 * (1 + holdTime),
                     target = null
                 };
                 ProjectileManager.instance.FireProjectile(fireProjectileInfo);
