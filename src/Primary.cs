@@ -63,14 +63,13 @@ namespace Pyke
             // attack speed 1.5 gives 0.2 seconds.
             this.earlyExitDuration = GroundLight.baseEarlyExitDuration / this.attackSpeedStat;
             this.animator = base.GetModelAnimator();
-            bool b = this.animator.GetBool("isMoving");
-            bool b2 = this.animator.GetBool("isGrounded");
+            bool isMoving = this.animator.GetBool("isMoving");
+            bool isGrounded = this.animator.GetBool("isGrounded");
 
             // Resets the animator "Swing" curve. The swing sound and the swing effect wait until
             // this value rises above zero.
             swingtimer = 0;
             this.animator.SetFloat("Swing", 0f);
-            Transform modelTransform = base.GetModelTransform();
 
             // A skin index other than 0, 1 or 2 leaves the sound string null.
             switch (CharacterMain.skinIndex)
@@ -92,7 +91,7 @@ namespace Pyke
                     this.overlapAttack = base.InitMeleeOverlap(comboDamageCoefficient, this.hitEffectPrefab, base.GetModelTransform(), "Swing");
                     // Moving or airborne swings play on the gesture layer so the legs keep their
                     // own animation. Standing swings use the full-body layer.
-                    if (b || !b2)
+                    if (isMoving || !isGrounded)
                     {
                         base.PlayAnimation("Gesture, Override", "Attack1", "M1", this.attackDuration);
                     }
@@ -114,7 +113,7 @@ namespace Pyke
                 case ComboState.Attack2:
                     this.attackDuration = GroundLight.baseComboAttackDuration / this.attackSpeedStat;
                     this.overlapAttack = base.InitMeleeOverlap(comboDamageCoefficient, this.hitEffectPrefab, base.GetModelTransform(), "Swing");
-                    if (b || !b2)
+                    if (isMoving || !isGrounded)
                     {
                         base.PlayAnimation("Gesture, Override", "Attack2", "M1", this.attackDuration);
                     }
@@ -135,7 +134,7 @@ namespace Pyke
                 case ComboState.Attack3:
                     this.attackDuration = GroundLight.baseFinisherAttackDuration / this.attackSpeedStat;
                     this.overlapAttack = base.InitMeleeOverlap(finisherDamageCoefficient, this.hitEffectPrefab, base.GetModelTransform(), "Swing");
-                    if (b || !b2)
+                    if (isMoving || !isGrounded)
                     {
                         base.PlayAnimation("Gesture, Override", "Attack3", "M1", this.attackDuration);
                     }
@@ -211,7 +210,7 @@ namespace Pyke
                 CharacterDirection component = characterBody.GetComponent<CharacterDirection>();
                 // Only the server applies the self-push. A client without an active server skips
                 // it.
-                if ((bool)healthComponent && NetworkServer.active)
+                if (healthComponent && NetworkServer.active)
                 {
                     healthComponent.TakeDamageForce(selfForceMagnitude * component.forward, alwaysApply: true, disableAirControlUntilCollision: false);
                 }
@@ -241,9 +240,9 @@ namespace Pyke
                 // the full duration has passed.
                 if (base.inputBank.skill1.down && this.comboState != ComboState.Attack3)
                 {
-                    Primary comboState = new Primary();
-                    comboState.comboState = this.comboState + 1;
-                    this.outer.SetNextState(comboState);
+                    Primary nextState = new Primary();
+                    nextState.comboState = this.comboState + 1;
+                    this.outer.SetNextState(nextState);
                     return;
                 }
                 if (this.stopwatch >= this.attackDuration)
