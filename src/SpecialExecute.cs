@@ -141,11 +141,7 @@ namespace Pyke
                             AkSoundEngine.PostEvent(reset, base.gameObject);
                         }
                         
-                        Action<SpecialExecute> action = onExecute;
-                        if (action != null)
-                        {
-                            action(this);
-                        }
+                        onExecute?.Invoke(this);
                     }
                 }
             }

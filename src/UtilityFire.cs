@@ -174,14 +174,9 @@ namespace Pyke
                             {
                                 hitCount++;
                             }
-                            // Copy the event to a local first, so a listener removed between the
-                            // null check and the call cannot null it mid-invoke. Listeners run on
-                            // every hit, not only counted ones, and get the running total.
-                            Action<UtilityFire, int> OnHit = onHit;
-                            if (OnHit != null)
-                            {
-                                OnHit(this, hitCount);
-                            }
+                            // Listeners run on every hit, not only counted ones, and get the running
+                            // total.
+                            onHit?.Invoke(this, hitCount);
                             return retval;
                         }
                     }.Fire();
