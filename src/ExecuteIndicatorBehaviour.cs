@@ -16,17 +16,17 @@ namespace Pyke
         /// </summary>
         private bool isExecutable()
         {
-            bool flag = false;
+            bool executable = false;
 
             if (health && attacker)
             {
                 if (health.health <= (attacker.damage * 4) + health.fullHealth * (SpecialExecute.executeThreshhold + attacker.crit / 1000))
                 {
-                    flag = true;
+                    executable = true;
                 }
             }
 
-            return flag;
+            return executable;
         }
 
         public void SetCharacterBody(CharacterBody body)

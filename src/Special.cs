@@ -44,12 +44,12 @@ namespace Pyke
         {
             if (areaIndicatorInstance)
             {
-                // The camera offset num is added so the reach is measured from the character
-                // rather than from the camera.
+                // The camera offset is added so the reach is measured from the character rather
+                // than from the camera.
                 float maxDistance = 120f;
-                float num;
-                Ray aimRay = CameraRigController.ModifyAimRayIfApplicable(this.aimRay, base.gameObject, out num);
-                if (Physics.Raycast(aimRay, out RaycastHit raycastHit, maxDistance + num, LayerIndex.CommonMasks.bullet))
+                float cameraOffset;
+                Ray aimRay = CameraRigController.ModifyAimRayIfApplicable(this.aimRay, base.gameObject, out cameraOffset);
+                if (Physics.Raycast(aimRay, out RaycastHit raycastHit, maxDistance + cameraOffset, LayerIndex.CommonMasks.bullet))
                 {
                     areaIndicatorInstance.transform.position = raycastHit.point;
                     areaIndicatorInstance.transform.up = raycastHit.normal;
