@@ -12,7 +12,7 @@ namespace Pyke
 
         /// <summary>
         /// Example: with attacker damage 12, crit 10 and fullHealth 1000, the target is marked at
-        /// or below 48 + 1000 × (executeThreshhold + 0.01) health.
+        /// or below 48 + 1000 × (executeThreshold + 0.01) health.
         /// </summary>
         private bool isExecutable()
         {
@@ -20,7 +20,7 @@ namespace Pyke
 
             if (health && attacker)
             {
-                if (health.health <= (attacker.damage * 4) + health.fullHealth * (SpecialExecute.executeThreshhold + attacker.crit / 1000))
+                if (health.health <= (attacker.damage * 4) + health.fullHealth * (SpecialExecute.executeThreshold + attacker.crit / 1000))
                 {
                     executable = true;
                 }

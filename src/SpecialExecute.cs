@@ -34,7 +34,7 @@ namespace Pyke
         /// The base fraction of health. The body's crit chance is added on top of it when checking
         /// for an execute.
         /// </summary>
-        public static float executeThreshhold = 0.1f;
+        public static float executeThreshold = 0.1f;
         internal static float goldCoefficient = 0.5f;
 
         private Vector3 indicatorPosition;
@@ -120,7 +120,7 @@ namespace Pyke
                 {
                     // Example: at 20% crit the threshold is 0.1 + 0.2 = 0.3, so a target with 300
                     // of 1000 health is executed.
-                    if (hurtBoxList[i].healthComponent.health <= (hurtBoxList[i].healthComponent.fullHealth * (executeThreshhold + base.characterBody.crit / 100)))
+                    if (hurtBoxList[i].healthComponent.health <= (hurtBoxList[i].healthComponent.fullHealth * (executeThreshold + base.characterBody.crit / 100)))
                     {
                         if (base.isAuthority && base.skillLocator)
                         {
