@@ -96,20 +96,20 @@ namespace Pyke
 
         internal static void RecalculateStatsAPI_GetStatCoefficients(CharacterBody body, RecalculateStatsAPI.StatHookEventArgs args)
         {
-            // Health from items is converted into damage. Examples: 2 bandage stacks cost 50 base
-            // health and add 25 × 0.4 = 10 base damage; 1 Knurl costs 40 health and adds 8 damage;
-            // 3 Pearls cost 0.3 health multiplier and add 0.3 damage multiplier.
+            // Health from items is converted into damage. Examples: 2 FlatHealth stacks cost 50
+            // base health and add 25 × 0.4 = 10 base damage; 1 Knurl costs 40 health and adds 8
+            // damage; 3 Pearls cost 0.3 health multiplier and add 0.3 damage multiplier.
             if (body.name.Contains("Pyke"))
             {
                 if (body.inventory)
                 {
-                    float bandageBonus = 0.2f;
+                    float flatHealthBonus = 0.2f;
                     float tonicBonus = 0.5f;
-                    float wolfpackBonus = 1f;
-                    int bandageStacks = body.inventory.GetItemCount(RoR2Content.Items.FlatHealth);
-                    int wolfpackStacks = body.inventory.GetItemCount(RoR2Content.Items.Pearl);
-                    int kNurlStacks = body.inventory.GetItemCount(RoR2Content.Items.Knurl);
-                    bool tonicbuff = body.HasBuff(RoR2Content.Buffs.TonicBuff);
+                    float pearlBonus = 1f;
+                    int flatHealthStacks = body.inventory.GetItemCount(RoR2Content.Items.FlatHealth);
+                    int pearlStacks = body.inventory.GetItemCount(RoR2Content.Items.Pearl);
+                    int knurlStacks = body.inventory.GetItemCount(RoR2Content.Items.Knurl);
+                    bool hasTonicBuff = body.HasBuff(RoR2Content.Buffs.TonicBuff);
 
                     // All infusion health is removed, and half of it is added as base damage.
                     // Example: 100 infusion becomes 50 damage.
@@ -121,25 +121,25 @@ namespace Pyke
                         args.regenMultAdd += 3f;
                     }                    
 
-                    if (bandageStacks > 0)
+                    if (flatHealthStacks > 0)
                     {
-                        args.baseHealthAdd -= 25 * bandageStacks;
-                        args.baseDamageAdd += 25 * (bandageStacks * bandageBonus);
+                        args.baseHealthAdd -= 25 * flatHealthStacks;
+                        args.baseDamageAdd += 25 * (flatHealthStacks * flatHealthBonus);
                     }
 
-                    if (wolfpackStacks > 0)
+                    if (pearlStacks > 0)
                     {
-                        args.healthMultAdd -= 0.1f * wolfpackStacks;
-                        args.damageMultAdd += 0.1f * (wolfpackStacks * wolfpackBonus);
+                        args.healthMultAdd -= 0.1f * pearlStacks;
+                        args.damageMultAdd += 0.1f * (pearlStacks * pearlBonus);
                     }
 
-                    if (kNurlStacks > 0)
+                    if (knurlStacks > 0)
                     {
-                        args.baseHealthAdd -= 40 * kNurlStacks;
-                        args.baseDamageAdd += 40 * (kNurlStacks * bandageBonus);
+                        args.baseHealthAdd -= 40 * knurlStacks;
+                        args.baseDamageAdd += 40 * (knurlStacks * flatHealthBonus);
                     }
 
-                    if (tonicbuff)
+                    if (hasTonicBuff)
                     {
                         args.healthMultAdd -= 0.5f;
                         args.damageMultAdd += 0.5f * tonicBonus;
