@@ -48,10 +48,10 @@ namespace Pyke
                 // hook projectile below adds it through a holder component.
                 pykeHook = DamageAPI.ReserveDamageType();
                 //replace this shader, trust me
-                Shader hotpoo = Addressables.LoadAssetAsync<Shader>("RoR2/Base/Shaders/HGStandard.shader").WaitForCompletion();
+                Shader standardShader = Addressables.LoadAssetAsync<Shader>("RoR2/Base/Shaders/HGStandard.shader").WaitForCompletion();
                 // This replaces the shader on the bundle's base material with the game's standard
                 // shader, so anything that uses base renders with the game's lighting.
-                Assets.MainAssetBundle.LoadAsset<Material>("base").shader = hotpoo;
+                Assets.MainAssetBundle.LoadAsset<Material>("base").shader = standardShader;
 
                 //passive buffs/icons/etc
                 passive = ScriptableObject.CreateInstance<BuffDef>();
@@ -73,8 +73,6 @@ namespace Pyke
                 ContentAddition.AddBuffDef(executeCD);
 
 
-
-                // Part 1: PREFABS
 
 
 
