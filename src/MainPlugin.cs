@@ -68,13 +68,13 @@ namespace Pyke
         {
             // The offset is recomputed from absolute time each call rather than accumulated, so
             // missed or irregular calls do not change where the texture lands.
-            float num = Time.time * -2.5f;
-            float num2 = Time.time * -1.5f;
-            float num3 = Time.time * -2f;
+            float lineOffset = Time.time * -2.5f;
+            float line2Offset = Time.time * -1.5f;
+            float line3Offset = Time.time * -2f;
 
-            Assets.MainAssetBundle.LoadAsset<Material>("matEWaterLine").SetTextureOffset("_MainTex", new Vector2(num, 0f));
-            Assets.MainAssetBundle.LoadAsset<Material>("matEWaterLine2").SetTextureOffset("_MainTex", new Vector2(num2, 0f));
-            Assets.MainAssetBundle.LoadAsset<Material>("matEWaterLine3").SetTextureOffset("_MainTex", new Vector2(num3, 0f));
+            Assets.MainAssetBundle.LoadAsset<Material>("matEWaterLine").SetTextureOffset("_MainTex", new Vector2(lineOffset, 0f));
+            Assets.MainAssetBundle.LoadAsset<Material>("matEWaterLine2").SetTextureOffset("_MainTex", new Vector2(line2Offset, 0f));
+            Assets.MainAssetBundle.LoadAsset<Material>("matEWaterLine3").SetTextureOffset("_MainTex", new Vector2(line3Offset, 0f));
 
 
         }
@@ -346,16 +346,12 @@ namespace Pyke
 			// at the renderer of entry 0, the main body mesh.
 			Reflection.SetFieldValue<SkinnedMeshRenderer>(charModel, "mainSkinnedMeshRenderer", charModel.baseRendererInfos[0].renderer.gameObject.GetComponent<SkinnedMeshRenderer>());
 			#region Skin
-			// This resolves to the same model that CreatePrefab built, so component2 is the
+			// This resolves to the same model that CreatePrefab built, so characterModel is the
 			// CharacterModel added above.
-			GameObject gameObject = characterPrefab.GetComponentInChildren<ModelLocator>().modelTransform.gameObject;
-			CharacterModel component2 = gameObject.GetComponent<CharacterModel>();
-			ModelSkinController skinController = gameObject.AddComponent<ModelSkinController>();
-			ChildLocator modelChildLocator = gameObject.GetComponent<ChildLocator>();
-
-			// The value is read back from the field set above; it is not used later in this
-			// method.
-			SkinnedMeshRenderer mainRenderer = Reflection.GetFieldValue<SkinnedMeshRenderer>(component2, "mainSkinnedMeshRenderer");
+			GameObject modelObject = characterPrefab.GetComponentInChildren<ModelLocator>().modelTransform.gameObject;
+			CharacterModel characterModel = modelObject.GetComponent<CharacterModel>();
+			ModelSkinController skinController = modelObject.AddComponent<ModelSkinController>();
+			ChildLocator modelChildLocator = modelObject.GetComponent<ChildLocator>();
 
 			LanguageAPI.Add("PYKEBODY_DEFAULT_SKIN_NAME", "Default");
 			LanguageAPI.Add("PYKEBODY_SKIN01_SKIN_NAME", "Sand Wraith");
@@ -464,19 +460,16 @@ namespace Pyke
 				},
 				Name = "PYKEBODY_DEFAULT_SKIN_NAME",
 				NameToken = "PYKEBODY_DEFAULT_SKIN_NAME",
-				RendererInfos = component2.baseRendererInfos,
-				RootObject = gameObject,
+				RendererInfos = characterModel.baseRendererInfos,
+				RootObject = modelObject,
 				UnlockableDef = null
 			};
 
-			// This variable is not read later in this method.
-			CharacterModel.RendererInfo[] rendererInfos = component2.baseRendererInfos;
-
-			CharacterModel.RendererInfo[] array3 = skinDefInfo.RendererInfos;
-			// RendererInfo is a struct, so CopyTo copies the values. Changing array4 leaves
-			// baseRendererInfos and the other skins untouched.
-			CharacterModel.RendererInfo[] array4 = new CharacterModel.RendererInfo[array3.Length];
-			array3.CopyTo(array4, 0);
+			CharacterModel.RendererInfo[] sharedRendererInfos = skinDefInfo.RendererInfos;
+			// RendererInfo is a struct, so CopyTo copies the values. Changing defaultRendererInfos
+			// leaves baseRendererInfos and the other skins untouched.
+			CharacterModel.RendererInfo[] defaultRendererInfos = new CharacterModel.RendererInfo[sharedRendererInfos.Length];
+			sharedRendererInfos.CopyTo(defaultRendererInfos, 0);
 			// Each call builds a new material from a bundle material's main texture, with white
 			// tint and black emission.
 			Material mat = Utils.InstantiateMaterial(Color.white, Assets.MainAssetBundle.LoadAsset<Material>("base").GetTexture("_MainTex"), Color.black, 0, null, 1, null);
@@ -489,17 +482,17 @@ namespace Pyke
 
 			// Each skin's body entry (0, 2, ... 12) receives its own material, mat to mat6. The
 			// blade entries keep the materials from baseRendererInfos.
-			array4[0].defaultMaterial = mat;
-			array4[2].defaultMaterial = mat1;
-			array4[4].defaultMaterial = mat2;
-			array4[6].defaultMaterial = mat3;
-			array4[8].defaultMaterial = mat4;
-			array4[10].defaultMaterial = mat5;
-			array4[12].defaultMaterial = mat6;
+			defaultRendererInfos[0].defaultMaterial = mat;
+			defaultRendererInfos[2].defaultMaterial = mat1;
+			defaultRendererInfos[4].defaultMaterial = mat2;
+			defaultRendererInfos[6].defaultMaterial = mat3;
+			defaultRendererInfos[8].defaultMaterial = mat4;
+			defaultRendererInfos[10].defaultMaterial = mat5;
+			defaultRendererInfos[12].defaultMaterial = mat6;
 
 			// Only the default skin gets the replaced materials. Skins 01 to 06 keep the shared
 			// baseRendererInfos array.
-			skinDefInfo.RendererInfos = array4;
+			skinDefInfo.RendererInfos = defaultRendererInfos;
 
 			// Skin01Info, like each later skin, differs from the default only in which pair is
 			// active, its icon, its name token and its unlock requirement.
@@ -592,8 +585,8 @@ namespace Pyke
 				},
 				Name = "PYKEBODY_SKIN01_SKIN_NAME",
 				NameToken = "PYKEBODY_SKIN01_SKIN_NAME",
-				RendererInfos = component2.baseRendererInfos,
-				RootObject = gameObject,
+				RendererInfos = characterModel.baseRendererInfos,
+				RootObject = modelObject,
 				UnlockableDef = skin01Unlock
 			};
 
@@ -686,8 +679,8 @@ namespace Pyke
 				},
 				Name = "PYKEBODY_SKIN02_SKIN_NAME",
 				NameToken = "PYKEBODY_SKIN02_SKIN_NAME",
-				RendererInfos = component2.baseRendererInfos,
-				RootObject = gameObject,
+				RendererInfos = characterModel.baseRendererInfos,
+				RootObject = modelObject,
 				UnlockableDef = skin02Unlock
 			};
 
@@ -780,8 +773,8 @@ namespace Pyke
 				},
 				Name = "PYKEBODY_SKIN03_SKIN_NAME",
 				NameToken = "PYKEBODY_SKIN03_SKIN_NAME",
-				RendererInfos = component2.baseRendererInfos,
-				RootObject = gameObject,
+				RendererInfos = characterModel.baseRendererInfos,
+				RootObject = modelObject,
 				UnlockableDef = skin03Unlock
 			};
 
@@ -874,8 +867,8 @@ namespace Pyke
 				},
 				Name = "PYKEBODY_SKIN04_SKIN_NAME",
 				NameToken = "PYKEBODY_SKIN04_SKIN_NAME",
-				RendererInfos = component2.baseRendererInfos,
-				RootObject = gameObject,
+				RendererInfos = characterModel.baseRendererInfos,
+				RootObject = modelObject,
 				UnlockableDef = skin04Unlock
 			};
 
@@ -968,8 +961,8 @@ namespace Pyke
 				},
 				Name = "PYKEBODY_SKIN05_SKIN_NAME",
 				NameToken = "PYKEBODY_SKIN05_SKIN_NAME",
-				RendererInfos = component2.baseRendererInfos,
-				RootObject = gameObject,
+				RendererInfos = characterModel.baseRendererInfos,
+				RootObject = modelObject,
 				UnlockableDef = skin05Unlock
 			};
 
@@ -1063,8 +1056,8 @@ namespace Pyke
 				},
 				Name = "PYKEBODY_SKIN06_SKIN_NAME",
 				NameToken = "PYKEBODY_SKIN06_SKIN_NAME",
-				RendererInfos = component2.baseRendererInfos,
-				RootObject = gameObject,
+				RendererInfos = characterModel.baseRendererInfos,
+				RootObject = modelObject,
 				UnlockableDef = skin06Unlock
 			};
 
