@@ -62,7 +62,7 @@ namespace Pyke
 
         /// <summary>
         /// Builds, names and registers one UnlockableDef. The type argument is constrained to
-        /// BaseAchievement but is only read into a local. The def is added to content through
+        /// BaseAchievement but is not read. The def is added to content through
         /// R2API, so this must run during content setup, before the catalogs are built.
         /// </summary>
         private static UnlockableDef NewUnlockable<T>(string AchievementIdentifier, Sprite Icon, string Title, string Description) where T : BaseAchievement
@@ -78,8 +78,6 @@ namespace Pyke
             // so it picks up the current language. The same text serves as both the how-to-unlock
             // and the unlocked string.
             Func<string> getUnlockedString = () => Language.GetStringFormatted("UNLOCKED_FORMAT", new object[] { Language.GetString(langName), Language.GetString(langDesc) });
-
-            Type achievementType = typeof(T);
 
             // For "SKIN01UNLOCKABLE" this yields
             // "ACHIEVEMENT_PYKE_SKIN01UNLOCKABLE_UNLOCKABLE_ID".
